@@ -427,6 +427,8 @@ public class PlayerBehaviour : NetworkBehaviour
     {
         base.OnNetworkSpawn();
 
+        // Find game manager here too, as the player spawns before its Start runs
+        gameManager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
         UpdateCharacter();
     }
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Unity.Collections;
 using Unity.Netcode;
 using UnityEngine;
@@ -6,6 +7,8 @@ public class GameManager : NetworkBehaviour
 {
     [SerializeField] private Material dissolveMaterial;
     [SerializeField] private Slots[] buildSlots;
+
+    [SerializeField] private List<NetworkObject> players = new List<NetworkObject>();
 
     NetworkVariable<int> networkBolts = new(0, NetworkVariableReadPermission.Everyone, NetworkVariableWritePermission.Server);
     public int GetBoltAmmount()
@@ -54,6 +57,14 @@ public class GameManager : NetworkBehaviour
 
         networkObjectReference.TryGet(out NetworkObject networkObject);
         networkObject.Despawn();
+    }
+
+    public void SetPlayerSortingData(NetworkObject player)
+    {
+        // Keep each player once, in client id order
+        if (players.Contains(player)) { return; }
+        players.Add(player);
+        players.Sort((a, b) => a.OwnerClientId.CompareTo(b.OwnerClientId));
     }
 
     public bool GetSlotUnlocked(int slotindex)

@@ -1,0 +1,7 @@
+[System.Serializable]
+public class Slots
+{
+    public int buildType;
+    public int buildIndex;
+    public bool unlocked;
+}
