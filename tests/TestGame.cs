@@ -9,7 +9,13 @@ using Xunit;
 // A game started from the example's scene, driven by its typed commands.
 public class TestGame
 {
-    public readonly Host Host = new Host();
+    public readonly Host Host;
+
+    public TestGame()
+    {
+        Random.InitState(7);
+        Host = new Host();
+    }
     public GameScene Scene => Host.Scene;
     public GameObject Player => Host.Player;
     public GameManager GameManager => Scene.GameManager.GetComponent<GameManager>();
