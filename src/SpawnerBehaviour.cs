@@ -100,7 +100,7 @@ public class SpawnerBehaviour : NetworkBehaviour
                 foreach (SpawnObjectStruct obj in spawnObjectStruct)
                 {
                     index++;
-                    if (obj.priority - randomNumber + count < 0)  //If the substracted number is negative
+                    if (obj.priority - randomNumber + count <= 0)  //If the substracted number is negative
                     {
                         count += obj.priority;
                         continue;
