@@ -1,0 +1,37 @@
+using System;
+using System.IO;
+using Unity.Netcode;
+using UnityEngine;
+using Xunit;
+
+public class PlayerTests
+{
+    [Fact]
+    public void TestKeysMoveTheOwnerAndSpawnAndDestroyItsObject()
+    {
+        var game = TestGame.Hosted().Do("hold W 1", "hold A 0.5");
+        Assert.Equal(3, game.Player.transform.position.z, 1);
+        Assert.Equal(-1.5, game.Player.transform.position.x, 1);
+
+        TextWriter console = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
+        try { game.Do("press T"); }
+        finally { Console.SetOut(console); }
+        Assert.Contains("0 | Random Number: ", log.ToString());
+        GameObject spawned = TestGame.Find("SpawnedObject(Clone)");
+        Assert.True(spawned.GetComponent<NetworkObject>().IsSpawned);
+        game.Do("press Y", "wait 0.1");
+        Assert.True(spawned == null);
+    }
+
+    [Fact]
+    public void PlayerUIManagerAddsUpBolts()
+    {
+        var game = TestGame.Hosted();
+        PlayerUIManager ui = game.Player.GetComponent<PlayerUIManager>();
+        ui.AddBolts(3);
+        ui.AddBolts(4);
+        Assert.Equal(7, ui.GetBoltAmmount());
+    }
+}

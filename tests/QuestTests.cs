@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+public class QuestTests
+{
+    [Fact]
+    public void QuestsShowTheirStepsAdvanceAndCompleteOneAfterAnother()
+    {
+        var game = TestGame.Hosted().Do("wait 0.1");
+        Canvas panel = game.Scene.GameManager.transform.Find("Canvas").GetComponent<Canvas>();
+        Transform questList = GameObject.FindGameObjectWithTag("QuestList").transform;
+        string Shown() => TestGame.Get<TextMeshProUGUI>("QuestName").text + ": " + TestGame.Get<TextMeshProUGUI>("QuestDescription").text;
+        Assert.True(panel.enabled);
+        Assert.Equal(1, questList.childCount);
+        Assert.Equal(1, GameObject.FindGameObjectWithTag("QuestGrid").transform.childCount);
+        Assert.Equal("First Bolts: Pick up scrap at the spawner", Shown());
+
+        QuestBehaviour quest = questList.GetChild(0).GetComponent<QuestBehaviour>();
+        quest.AdvanceQuestStep(quest.transform.GetChild(0).gameObject);
+        game.Do("wait 0.1");
+        Assert.Equal("First Bolts: Sell it at the Machine", Shown());
+
+        quest.AdvanceQuestStep(quest.transform.GetChild(0).gameObject);
+        game.Do("wait 0.1");
+        Assert.True(quest == null);
+        Assert.Equal("Refinery: Build a Fabricator", Shown());
+
+        for (int step = 0; step < 2; step++)
+        {
+            quest = questList.GetChild(0).GetComponent<QuestBehaviour>();
+            quest.AdvanceQuestStep(quest.transform.GetChild(0).gameObject);
+            game.Do("wait 0.1");
+        }
+        Assert.Equal(0, questList.childCount);
+        Assert.False(panel.enabled);
+        Assert.Equal(2, ((List<GameObject>)GameScene.Field(game.Scene.GameManager.GetComponent<QuestManager>(), "questsCompleted")).Count);
+    }
+}
