@@ -117,7 +117,7 @@ public class GameScene
             Label("CurEnergyLabel", canvas);
             UI("ProgressBar", canvas, typeof(Slider)).SetActive(false);
             UI("NoEnergy", canvas, typeof(SpriteRenderer));
-            Obj("OutputPos", machine, new Vector3(0, 0, 1.5f));
+            Obj("OutputPos", machine, new Vector3(0, 0, -1.2f));
             return machine;
         }
 
