@@ -95,6 +95,9 @@ public class Host
         if (Player is GameObject player)
             lines.Add($"player at {player.transform.position}, holding {(player.GetComponent<PlayerBehaviour>().GetIsHoldingItem() ? "an item" : "nothing")}, "
                 + $"body {player.transform.Find("Capsule").Find("Body").GetComponent<MeshRenderer>().material.color}");
+        if (NetworkManager.Singleton is { IsListening: true } network)
+            lines.Add($"network: {(network.IsHost ? "host" : network.IsServer ? "server" : "client")}, address "
+                + GameObject.Find("NetworkManager").GetComponent<Unity.Netcode.Transports.UTP.UnityTransport>().ConnectionData.Address);
         if (UnityEngine.Screen.fullScreen) lines.Add("full screen");
         return string.Join(Environment.NewLine, lines.Prepend("-- screen --"));
     }
