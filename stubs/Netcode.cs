@@ -49,19 +49,16 @@ namespace Unity.Netcode
 
     public sealed class NetworkObject : MonoBehaviour
     {
-        static ulong nextId = 1;
         public bool IsSpawned { get; private set; }
-        public ulong NetworkObjectId { get; private set; }
         public ulong OwnerClientId { get; private set; }
         public bool IsOwner => NetworkManager.Singleton != null && IsSpawned && OwnerClientId == NetworkManager.Singleton.LocalClientId;
 
-        public void Spawn(bool destroyWithScene = false) => SpawnWithOwnership(0);
-        public void SpawnAsPlayerObject(ulong clientId, bool destroyWithScene = false) => SpawnWithOwnership(clientId);
-        public void SpawnWithOwnership(ulong clientId, bool destroyWithScene = false)
+        public void Spawn(bool destroyWithScene = false) => SpawnAsPlayerObject(0);
+        public void SpawnAsPlayerObject(ulong clientId, bool destroyWithScene = false)
         {
             if (NetworkManager.Singleton == null || !NetworkManager.Singleton.IsServer) throw new InvalidOperationException("Only the server can spawn NetworkObjects");
             if (IsSpawned) throw new InvalidOperationException("Object is already spawned");
-            (IsSpawned, OwnerClientId, NetworkObjectId) = (true, clientId, nextId++);
+            (IsSpawned, OwnerClientId) = (true, clientId);
             foreach (NetworkBehaviour b in Behaviours())
             {
                 try { b.OnNetworkSpawn(); }
@@ -73,7 +70,6 @@ namespace Unity.Netcode
         {
             if (!IsSpawned) throw new InvalidOperationException("Object is not spawned");
             IsSpawned = false;
-            foreach (NetworkBehaviour b in Behaviours()) b.OnNetworkDespawn();
             if (destroy) Destroy(gameObject);
         }
 
@@ -96,12 +92,9 @@ namespace Unity.Netcode
         }
         public bool IsServer => NetworkManager != null && NetworkManager.IsServer;
         public bool IsClient => NetworkManager != null && NetworkManager.IsClient;
-        public bool IsHost => NetworkManager != null && NetworkManager.IsHost;
         public bool IsOwner => NetworkObject != null && NetworkObject.IsOwner;
-        public bool IsSpawned => NetworkObject != null && NetworkObject.IsSpawned;
         public ulong OwnerClientId => NetworkObject == null ? 0 : NetworkObject.OwnerClientId;
         public virtual void OnNetworkSpawn() { }
-        public virtual void OnNetworkDespawn() { }
     }
 
     public enum NetworkVariableReadPermission { Everyone, Owner }
