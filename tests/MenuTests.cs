@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using TMPro;
 using Unity.Netcode;
 using Unity.Netcode.Transports.UTP;
@@ -11,7 +13,13 @@ public class MenuTests
     [Fact]
     public void HostHidesTheMenuAndSpawnsAnOwnedPlayer()
     {
-        var game = TestGame.Hosted();
+        TextWriter console = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
+        TestGame game;
+        try { game = TestGame.Hosted(); }
+        finally { Console.SetOut(console); }
+        Assert.DoesNotContain("Exception", log.ToString());
         Assert.True(NetworkManager.Singleton.IsHost);
         Assert.False(TestGame.Get<Canvas>("MenuCanvas").enabled);
         Assert.Null(TestGame.Find("MenuCamera"));
