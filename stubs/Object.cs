@@ -167,7 +167,7 @@ namespace UnityEngine
         public T GetComponentInParent<T>()
         {
             for (Transform t = transform; t != null; t = t.parent)
-                if (t.gameObject.activeInHierarchy && t.GetComponent<T>() is T found && found != null) return found;
+                if (t.gameObject.activeInHierarchy && t.GetComponent<T>() is T found) return found;
             return default;
         }
 

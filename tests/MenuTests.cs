@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using TMPro;
 using Unity.Netcode;
 using Unity.Netcode.Transports.UTP;
@@ -13,13 +11,8 @@ public class MenuTests
     [Fact]
     public void HostHidesTheMenuAndSpawnsAnOwnedPlayer()
     {
-        TextWriter console = Console.Out;
-        var log = new StringWriter();
-        Console.SetOut(log);
-        TestGame game;
-        try { game = TestGame.Hosted(); }
-        finally { Console.SetOut(console); }
-        Assert.DoesNotContain("Exception", log.ToString());
+        TestGame game = null;
+        Assert.DoesNotContain("Exception", TestGame.Logged(() => game = TestGame.Hosted()));
         Assert.True(NetworkManager.Singleton.IsHost);
         Assert.False(TestGame.Get<Canvas>("MenuCanvas").enabled);
         Assert.Null(TestGame.Find("MenuCamera"));

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using Unity.Netcode;
 using UnityEngine;
 using Xunit;
@@ -13,12 +11,7 @@ public class PlayerTests
         Assert.Equal(3, game.Player.transform.position.z, 1);
         Assert.Equal(-1.5, game.Player.transform.position.x, 1);
 
-        TextWriter console = Console.Out;
-        var log = new StringWriter();
-        Console.SetOut(log);
-        try { game.Do("press T"); }
-        finally { Console.SetOut(console); }
-        Assert.Contains("0 | Random Number: ", log.ToString());
+        Assert.Contains("0 | Random Number: ", TestGame.Logged(() => game.Do("press T")));
         GameObject spawned = TestGame.Find("SpawnedObject(Clone)");
         Assert.True(spawned.GetComponent<NetworkObject>().IsSpawned);
         game.Do("press Y", "wait 0.1");

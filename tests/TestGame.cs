@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using Unity.Netcode;
 using UnityEngine;
@@ -13,7 +15,7 @@ public class TestGame
 
     public TestGame()
     {
-        Random.InitState(7);
+        UnityEngine.Random.InitState(7);
         Host = new Host();
     }
     public GameScene Scene => Host.Scene;
@@ -33,6 +35,17 @@ public class TestGame
         return this;
     }
 
+    // What the console shows while the action runs.
+    public static string Logged(Action action)
+    {
+        TextWriter console = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
+        try { action(); }
+        finally { Console.SetOut(console); }
+        return log.ToString();
+    }
+
     public static GameObject Find(string name) => GameObject.Find(name);
     public static T Get<T>(string name) => Find(name).GetComponent<T>();
     public static GameObject[] Named(string prefix) => Engine.SceneObjects.Where(o => o.name.StartsWith(prefix)).ToArray();
@@ -48,7 +61,7 @@ public class TestGame
     // Builds a machine or generator from its prefab where the server would, as BuildObjectServerRpc does.
     public GameObject Place(GameObject prefab, Vector3 position)
     {
-        GameObject built = Object.Instantiate(prefab, position, Quaternion.identity);
+        GameObject built = UnityEngine.Object.Instantiate(prefab, position, Quaternion.identity);
         built.GetComponent<NetworkObject>().Spawn(true);
         Do("wait 0.04");
         return built;
