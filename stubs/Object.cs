@@ -171,10 +171,9 @@ namespace UnityEngine
             return default;
         }
 
-        static IEnumerable<GameObject> Active => Engine.objects.Where(o => o.InScene && o.activeInHierarchy).ToList();
-        public static GameObject Find(string name) => Active.FirstOrDefault(o => o.name == name);
-        public static GameObject FindGameObjectWithTag(string tag) => Active.FirstOrDefault(o => o.tag == tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Active.Where(o => o.tag == tag).ToArray();
+        public static GameObject Find(string name) => Engine.ActiveObjects.FirstOrDefault(o => o.name == name);
+        public static GameObject FindGameObjectWithTag(string tag) => Engine.ActiveObjects.FirstOrDefault(o => o.tag == tag);
+        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.ActiveObjects.Where(o => o.tag == tag).ToArray();
     }
 
     public class Component : Object

@@ -91,7 +91,7 @@ namespace UnityEngine
             hitInfo = default;
             bool found = false;
             Vector3 dir = direction.normalized;
-            foreach (GameObject go in Engine.objects.Where(o => o.InScene && o.activeInHierarchy && (layerMask & 1 << o.layer) != 0).ToList())
+            foreach (GameObject go in Engine.ActiveObjects.Where(o => (layerMask & 1 << o.layer) != 0))
                 foreach (Collider c in go.components.OfType<Collider>())
                     if (c.enabled && !c.isTrigger && c.Raycast(origin, dir, out float distance) && distance <= maxDistance && (!found || distance < hitInfo.distance))
                     {
