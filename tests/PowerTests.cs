@@ -1,3 +1,4 @@
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Rendering.Universal;
@@ -37,5 +38,31 @@ public class PowerTests
         game.Do("look Generator", "press Interaction", "wait 0.1");
         int powered = (Powered(game.Scene.Machine) ? 1 : 0) + (Powered(second) ? 1 : 0) + (Powered(third) ? 1 : 0);
         Assert.Equal(2, powered);
+    }
+
+    [Fact]
+    public void TwoGeneratorsKeepToTheirOwnMachinesAndTakeBackWhatTheyGave()
+    {
+        var game = TestGame.Hosted();
+        GameObject cache = game.Place(game.Scene.MachinePrefabs[2], new Vector3(-9, 0, 2));
+        GameObject partly = game.Place(game.Scene.MachinePrefabs[0], new Vector3(-3, 0, 8));
+        GameObject shared = game.Place(game.Scene.MachinePrefabs[0], new Vector3(-3, 0, -5));
+        GameObject far = game.Place(game.Scene.MachinePrefabs[0], new Vector3(-3, 0, -17));
+        GeneratorBehaviour other = game.Place(game.Scene.GeneratorPrefabs[0], new Vector3(-3, 0, -12)).GetComponent<GeneratorBehaviour>();
+        other.Interact();
+        game.Do("wait 0.1");
+        Assert.True(Powered(shared) && Powered(far));
+
+        // The scene's generator gives 5 + 2, the last 3 of its 10 to a machine that needs 5, and nothing to the shared one
+        GeneratorBehaviour generator = game.Scene.Generator.GetComponent<GeneratorBehaviour>();
+        generator.Interact();
+        Assert.True((bool)GameScene.Field(far.GetComponent<MachineBehaviour>(), "isPowered"));
+        game.Do("wait 0.1");
+        Assert.Equal(3, partly.GetComponent<MachineBehaviour>().GetCurEnergy());
+
+        generator.Interact();
+        game.Do("wait 0.1");
+        Assert.Equal(new[] { 0f, 0f, 0f, 5f }, new[] { game.Scene.Machine, cache, partly, shared }.Select(m => m.GetComponent<MachineBehaviour>().GetCurEnergy()));
+        Assert.True(Powered(shared) && Powered(far));
     }
 }

@@ -103,9 +103,9 @@ public class GeneratorBehaviour : NetworkBehaviour
         {
             float gRange = gameManager.transform.GetComponent<GeneratorManager>().GetGenerator(generatorId).generatorRange;
             MachineBehaviour machine = m.transform.parent.GetComponent<MachineBehaviour>();
-            machine.SetPower(false);
             if (Vector3.Distance(transform.position, machine.transform.position) <= gRange)
             {
+                machine.SetPower(false);
                 int length = connectedMachines.Length;
                 Debug.Log(length + " | " + machine.transform.name);
                 connectedMachines[countTwo] = machine.transform.gameObject;
@@ -130,13 +130,15 @@ public class GeneratorBehaviour : NetworkBehaviour
         currentOutput = 0;
         countTwo = 0;
         //now supply them
+        int index = -1;
         foreach (GameObject m in connectedMachines)
         {
+            index++;
             float mEnergyCost = gameManager.GetComponent<MachineManager>().GetMachine(m.GetComponent<MachineBehaviour>().GetMachineId()).machineEnergyCost;
             float maxOutput = gameManager.transform.GetComponent<GeneratorManager>().GetGenerator(generatorId).generatorMaxOutput;
             if (currentOutput + (mEnergyCost - m.GetComponent<MachineBehaviour>().GetCurEnergy()) <= maxOutput)
             {
-                machineOutputs[countTwo] = mEnergyCost - m.GetComponent<MachineBehaviour>().GetCurEnergy();
+                machineOutputs[index] = mEnergyCost - m.GetComponent<MachineBehaviour>().GetCurEnergy();
                 currentOutput += mEnergyCost - m.GetComponent<MachineBehaviour>().GetCurEnergy();
                 m.GetComponent<MachineBehaviour>().AddEnergy(mEnergyCost - m.GetComponent<MachineBehaviour>().GetCurEnergy());
                 poweredMachines[countTwo] = m.transform.gameObject;
@@ -144,7 +146,7 @@ public class GeneratorBehaviour : NetworkBehaviour
             }
             else if (currentOutput < maxOutput)
             {
-                machineOutputs[countTwo] = maxOutput - currentOutput;
+                machineOutputs[index] = maxOutput - currentOutput;
                 m.GetComponent<MachineBehaviour>().AddEnergy(maxOutput - currentOutput);
                 currentOutput += maxOutput - currentOutput;
             }
@@ -182,6 +184,8 @@ public class GeneratorBehaviour : NetworkBehaviour
         int count = 0;
         foreach (var m in connectedMachines)
         {
+            // A demolished machine has nothing left to take back
+            if (m == null) { count++; continue; }
             m.GetComponent<MachineBehaviour>().AddEnergy(-machineOutputs[count]);
             m.GetComponent<MachineBehaviour>().SetPower(false);
             count++;
