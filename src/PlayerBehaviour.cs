@@ -464,7 +464,8 @@ public class PlayerBehaviour : NetworkBehaviour
     [ClientRpc]
     void UpdateCharacterClientRpc()
     {
-        SetPlayerCharacterServerRpc(GetComponent<NetworkObject>(), playerName, playerColor);
+        // Only the owner knows this player's name and colour
+        if (IsOwner) SetPlayerCharacterServerRpc(GetComponent<NetworkObject>(), playerName, playerColor);
     }
 
     void SetPlayerCharacter(NetworkObject networkObject)

@@ -31,8 +31,7 @@ public class PlayerNetwork : NetworkBehaviour
         if (Input.GetKeyDown(KeyCode.T))
         {
             randomNumber.Value = Random.Range(0, 100);
-            spawnedObjectTransform = Instantiate(spawnedObjectPrefab);
-            spawnedObjectTransform.GetComponent<NetworkObject>().Spawn(true);
+            SpawnObjectServerRpc();
         }
 
         Vector3 moveDir = new Vector3(0, 0, 0);
@@ -53,5 +52,13 @@ public class PlayerNetwork : NetworkBehaviour
         {
             Destroy(spawnedObjectTransform.gameObject);
         }
+    }
+
+    // Only the server may spawn network objects
+    [ServerRpc]
+    private void SpawnObjectServerRpc()
+    {
+        spawnedObjectTransform = Instantiate(spawnedObjectPrefab);
+        spawnedObjectTransform.GetComponent<NetworkObject>().Spawn(true);
     }
 }
