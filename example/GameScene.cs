@@ -142,6 +142,7 @@ public class GameScene
         Set(SplashPrefab.AddComponent<SplashUnlockBehaviour>(), ("splashText", "New build unlocked: Bolt Cache"),
             ("backgroundImage", UI("Background", SplashPrefab, typeof(Image)).GetComponent<Image>()),
             ("splashLabel", Label("SplashLabel", SplashPrefab)), ("mask", SplashPrefab.GetComponent<RectMask2D>()));
+        SplashPrefab.GetComponent<RectMask2D>().softness = new Vector2Int(20, 0);
 
         // Quests: a row for the quest grid, and quests of two steps each
         GameObject questRow = Prefab("QuestRow", typeof(RectTransform), typeof(NetworkObject));

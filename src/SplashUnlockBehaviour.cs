@@ -22,6 +22,9 @@ public class SplashUnlockBehaviour : MonoBehaviour
     [SerializeField]
     private float splashDuration = 4.0f;
 
+    // The part of a softness step that has not yet made a whole pixel
+    private float softnessStep;
+
     // Start is called before the first frame update
     void Start()
     {
@@ -34,6 +37,8 @@ public class SplashUnlockBehaviour : MonoBehaviour
     {
         backgroundImage.GetComponent<RectTransform>().localScale = backgroundImage.GetComponent<RectTransform>().localScale + new Vector3(Time.deltaTime * transitionSpeed, Time.deltaTime * transitionSpeed, Time.deltaTime * transitionSpeed);
         splashLabel.GetComponent<RectTransform>().localScale = splashLabel.GetComponent<RectTransform>().localScale + new Vector3(Time.deltaTime * transitionSpeed, Time.deltaTime * transitionSpeed, Time.deltaTime * transitionSpeed);
-        mask.softness = mask.softness - new Vector2Int((int)(Time.deltaTime * transitionSpeed), 0);
+        softnessStep += Time.deltaTime * transitionSpeed;
+        mask.softness = mask.softness - new Vector2Int((int)softnessStep, 0);
+        softnessStep -= (int)softnessStep;
     }
 }

@@ -105,7 +105,9 @@ public class WorldTests
 
         game.Do("press BuildMode", "wait 0.1", "mouse 864 309");
         Assert.Equal("Bolt Cache", TestGame.Get<TextMeshProUGUI>("BuildName").text);
-        game.Do("wait 4");
+        game.Do("wait 1");
+        Assert.InRange(TestGame.Get<RectMask2D>("UnlockSplash(Clone)").softness.x, 17, 19);
+        game.Do("wait 3");
         Assert.Null(TestGame.Find("UnlockSplash(Clone)"));
     }
 
