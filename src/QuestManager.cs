@@ -135,12 +135,13 @@ public class QuestManager : NetworkBehaviour
         {
             if (questList.transform.GetChild(index).GetComponent<QuestBehaviour>().GetCurQuestStep() < curQuestStep)
             {
-                for (int curStep = curQuestStep; curStep > questList.transform.GetChild(index).GetComponent<QuestBehaviour>().GetCurQuestStep(); curStep--) {
+                for (int curStep = questList.transform.GetChild(index).GetComponent<QuestBehaviour>().GetCurQuestStep(); curStep < curQuestStep; curStep++) {
                     if (
                         questList.transform.childCount > 0 &&
                         questList.transform.GetChild(index).childCount > 0
                     ) {
-                        questList.transform.GetChild(index).GetComponent<QuestBehaviour>().AdvanceQuestStep(questList.transform.GetChild(index).GetChild(0).gameObject);
+                        // The newest step is the last child: the ones before it are destroyed at the end of the frame
+                        questList.transform.GetChild(index).GetComponent<QuestBehaviour>().AdvanceQuestStep(questList.transform.GetChild(index).GetChild(questList.transform.GetChild(index).childCount - 1).gameObject);
                     }
                 }
             }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using TMPro;
+using Unity.Netcode;
 using UnityEngine;
 using Xunit;
 
@@ -36,5 +37,25 @@ public class QuestTests
         Assert.Equal(0, questList.childCount);
         Assert.False(panel.enabled);
         Assert.Equal(2, ((List<GameObject>)GameScene.Field(game.Scene.GameManager.GetComponent<QuestManager>(), "questsCompleted")).Count);
+    }
+
+    [Fact]
+    public void AQuestBehindTheServerCatchesUpEveryStep()
+    {
+        var game = new TestGame();
+        QuestBehaviour first = game.Scene.QuestPrefabs[0].GetComponent<QuestBehaviour>();
+        GameObject[] steps = (GameObject[])GameScene.Field(first, "questStepPrefab");
+        GameObject[] later = (GameObject[])GameScene.Field(game.Scene.QuestPrefabs[1].GetComponent<QuestBehaviour>(), "questStepPrefab");
+        GameScene.Set(first, ("questStepPrefab", new[] { steps[0], steps[1], later[0] }));
+        game.Do("click HostBtn", "wait 0.2");
+
+        // As a client one step in hears that the server is at the third step
+        QuestBehaviour quest = GameObject.FindGameObjectWithTag("QuestList").transform.GetChild(0).GetComponent<QuestBehaviour>();
+        GameObject row = GameObject.FindGameObjectWithTag("QuestGrid").transform.GetChild(0).gameObject;
+        game.Scene.GameManager.GetComponent<QuestManager>().SetQuestLabelsClientRpc(row.GetComponent<NetworkObject>(), quest.GetComponent<NetworkObject>(), 3, 0, "First Bolts", "");
+        game.Do("wait 0.1");
+        Assert.Equal(3, quest.GetCurQuestStep());
+        Assert.Equal(1, quest.transform.childCount);
+        Assert.Equal("Build a Fabricator", TestGame.Get<TextMeshProUGUI>("QuestDescription").text);
     }
 }
