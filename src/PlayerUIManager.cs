@@ -12,6 +12,8 @@ public class PlayerUIManager : NetworkBehaviour
     public override void OnNetworkSpawn()
     {
         base.OnNetworkSpawn();
+        // A joining client gets the synced value without a change
+        curBolts = bolts.Value;
         bolts.OnValueChanged += (int previous, int current) =>
         {
             curBolts = bolts.Value;

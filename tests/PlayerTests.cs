@@ -26,5 +26,11 @@ public class PlayerTests
         ui.AddBolts(3);
         ui.AddBolts(4);
         Assert.Equal(7, ui.GetBoltAmmount());
+
+        // A player that joins later spawns with the bolts already synced
+        PlayerUIManager joined = Object.Instantiate(game.Scene.PlayerPrefab).GetComponent<PlayerUIManager>();
+        ((NetworkVariable<int>)GameScene.Field(joined, "bolts")).Value = 9;
+        joined.GetComponent<NetworkObject>().SpawnAsPlayerObject(1);
+        Assert.Equal(9, joined.GetBoltAmmount());
     }
 }
