@@ -51,8 +51,8 @@ public class DefusableBehaviour : MonoBehaviour
         ParticleSystem[] particleSystems = GetComponentsInChildren<ParticleSystem>();
         if(particleSystems.Length > 0){
             foreach (ParticleSystem ps in particleSystems){
-                var emission = ps.main;
-                emission.loop = false;
+                var main = ps.main;
+                main.loop = false;
             }
         }
 

@@ -106,9 +106,9 @@ public class BuildSelectionManager : MonoBehaviour
         }
     }
 
-    public void SelectBuild(int buildType = 0, int builtIndex = 0){
+    public void SelectBuild(int buildType = 0, int buildIndex = 0){
         if(buildSelection){
-            playerBehaviour.SetBuildSelection(buildType, builtIndex);
+            playerBehaviour.SetBuildSelection(buildType, buildIndex);
         }
     }
 
