@@ -52,14 +52,12 @@ public class MachineBehaviour : NetworkBehaviour
         if (!isPowered) return;
         this.gameManager = gameManager;
 
-        NetworkObject networkObject;
-        playerObjectReference.TryGet(out networkObject);
-        if (!(heldItem.transform).GetComponent<NetworkObject>().IsSpawned) (heldItem.transform).GetComponent<NetworkObject>().Spawn(true);
+        if (!heldItem.transform.GetComponent<NetworkObject>().IsSpawned) heldItem.transform.GetComponent<NetworkObject>().Spawn(true);
         if(transform.Find("OutputPos") != null && transform.Find("OutputPos").childCount > 0)
         {
             return;
         }
-        InteractServerRpc((heldItem.transform).GetComponent<NetworkObject>() ,playerObjectReference);
+        InteractServerRpc(heldItem.transform.GetComponent<NetworkObject>() ,playerObjectReference);
         
     }
 
@@ -82,7 +80,7 @@ public class MachineBehaviour : NetworkBehaviour
                
                 
                 if(gameManager.GetComponent<ItemManager>().GetItem(heldItemTransform.GetComponent<ObjectBehaviour>().GetId()).isRefinable){
-                    if(!(heldItemTransform.transform).GetComponent<NetworkObject>().IsSpawned){
+                    if(!heldItemTransform.transform.GetComponent<NetworkObject>().IsSpawned){
                        heldItem.Spawn(true);
                     } 
                     StartCoroutine(ServerRefineCoroutine(gameManager.GetComponent<ItemManager>().GetItem(heldItemTransform.GetComponent<ObjectBehaviour>().GetId()).refiningTime, heldItemTransform.GetComponent<NetworkObject>(), gameManager));

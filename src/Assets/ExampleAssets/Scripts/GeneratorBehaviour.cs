@@ -106,8 +106,7 @@ public class GeneratorBehaviour : NetworkBehaviour
             if (Vector3.Distance(transform.position, machine.transform.position) <= gRange)
             {
                 machine.SetPower(false);
-                int length = connectedMachines.Length;
-                Debug.Log(length + " | " + machine.transform.name);
+                Debug.Log(connectedMachines.Length + " | " + machine.transform.name);
                 connectedMachines[countTwo] = machine.transform.gameObject;
                 countTwo++;
             }
