@@ -14,7 +14,7 @@ public class PlayerBehaviour : NetworkBehaviour
     private Transform canvas;
 
     private string playerName = "";
-    private Color playerColor = new Color(130, 160, 176); // Default color
+    private Color playerColor = new Color(130f / 255f, 160f / 255f, 176f / 255f); // Default color
 
     private GameManager gameManager;
     private TextMeshProUGUI boltCounterLabel;
@@ -586,7 +586,7 @@ public class PlayerBehaviour : NetworkBehaviour
     void DestroyObjectServerRpc(NetworkObjectReference networkObjectReference)
     {
         // Get network object to destroy from reference
-        networkObjectReference.TryGet(out NetworkObject networkObject);
+        if (!networkObjectReference.TryGet(out NetworkObject networkObject)) { return; }
 
         // Check if machine or generator before awarding bolts
         if (networkObject.GetComponent<MachineBehaviour>() != null)

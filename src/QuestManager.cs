@@ -131,7 +131,7 @@ public class QuestManager : NetworkBehaviour
 
         SortQuestList();
 
-        if (questList.transform.GetChild(index) != null) 
+        if (index < questList.transform.childCount) 
         {
             if (questList.transform.GetChild(index).GetComponent<QuestBehaviour>().GetCurQuestStep() < curQuestStep)
             {

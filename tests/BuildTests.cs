@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using TMPro;
 using Unity.Netcode;
 using UnityEngine;
@@ -58,8 +59,13 @@ public class BuildTests
         Assert.True(game.PlayerPart("PlayerCanvas/DemolishMode").gameObject.activeSelf);
         Assert.False(game.PlayerPart("PlayerCanvas/BuildMode").gameObject.activeSelf);
         Assert.True(game.PlayerPart("PlayerCanvas/DemolishMode/DemolishText").GetComponent<TextMeshProUGUI>().enabled);
+        NetworkObjectReference machine = game.Scene.Machine.GetComponent<NetworkObject>();
         game.Do("press Interaction", "wait 0.1");
         Assert.True(game.Scene.Machine == null);
+        Assert.Equal(10, game.GameManager.GetBoltAmmount());
+
+        // A second player's demolish of the same machine arrives after it is gone
+        typeof(PlayerBehaviour).GetMethod("DestroyObjectServerRpc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(game.Player.GetComponent<PlayerBehaviour>(), new object[] { machine });
         Assert.Equal(10, game.GameManager.GetBoltAmmount());
 
         game.Do("look Generator", "press Interaction", "wait 0.1");

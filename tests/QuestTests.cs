@@ -57,5 +57,9 @@ public class QuestTests
         Assert.Equal(3, quest.GetCurQuestStep());
         Assert.Equal(1, quest.transform.childCount);
         Assert.Equal("Build a Fabricator", TestGame.Get<TextMeshProUGUI>("QuestDescription").text);
+
+        // A label for a quest that does not sit in the local list yet changes nothing
+        game.Scene.GameManager.GetComponent<QuestManager>().SetQuestLabelsClientRpc(row.GetComponent<NetworkObject>(), quest.GetComponent<NetworkObject>(), 1, 1, "Refinery", "");
+        Assert.Equal("First Bolts", TestGame.Get<TextMeshProUGUI>("QuestName").text);
     }
 }
